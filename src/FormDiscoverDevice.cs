@@ -293,7 +293,7 @@ namespace RalreNor
             }
         }
 
-        private void MeldarelDiscoverObj_SessionLoginEvent(object sender, MELDAREL.MELDAREL_Discover_EventArgs e)
+        private void MeldarelDiscoverObj_SessionLoginEvent(object sender, MELDAREL_Discover_EventArgs e)
         {
             MELDAREL_Discover discover = (MELDAREL_Discover)sender;
             MELDAREL_Discover_Protocol_Session session = discover.GetSession();

@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 using System.Threading;
 using MELDAREL.Tools;
 using System.Reflection;
-using System.Runtime.InteropServices.Marshalling;
 using System.Runtime.CompilerServices;
+using static RalreNor.Content;
 
 namespace RalreNor
 {
@@ -17,6 +17,9 @@ namespace RalreNor
     // Each instance of this object handles only one interface's connection
     public class MELDAREL_Discover : IDisposable
     {
+        public enum Error_Codes { NO_ERROR = 0 }
+        public enum Session_States { LOGGED_IN = 1 }
+
         MELDAREL.Tools.UDP sckM;
 
         /// <summary>

@@ -895,13 +895,13 @@ namespace RalreNor
             // as 12 34.
             Config.sessionID = (UInt16)IPAddress.HostToNetworkOrder((Int16)sessionID);
 
-            Config.ipAddressStatic = BitConverter.ToUInt32(ipStatic.GetAddressBytes());
+            Config.ipAddressStatic = BitConverter.ToUInt32(ipStatic.GetAddressBytes(), 0);
             Config.ipAddressStatic = (UInt32)IPAddress.HostToNetworkOrder((Int32)Config.ipAddressStatic);
 
-            Config.ipSubnetMask = BitConverter.ToUInt32(subnetMask.GetAddressBytes());
+            Config.ipSubnetMask = BitConverter.ToUInt32(subnetMask.GetAddressBytes(), 0);
             Config.ipSubnetMask = (UInt32)IPAddress.HostToNetworkOrder((Int32)Config.ipSubnetMask);
 
-            Config.ipGateway = BitConverter.ToUInt32(gateway.GetAddressBytes());
+            Config.ipGateway = BitConverter.ToUInt32(gateway.GetAddressBytes(), 0);
             Config.ipGateway = (UInt32)IPAddress.HostToNetworkOrder((Int32)Config.ipGateway);
 
             Config.networkFlags = (UInt32)IPAddress.HostToNetworkOrder((Int32)networkFlags);

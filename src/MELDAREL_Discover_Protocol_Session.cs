@@ -14,6 +14,11 @@ namespace RalreNor
     // Login session class
     public class MELDAREL_Discover_Protocol_Session : IDisposable
     {
+        public static class MELDAREL_Discover_Protocol_Session_State
+        {
+            public const byte MELDAREL_SESSION_LOGGED_IN = 1;
+        }
+
         // Cancellation support
         private CancellationTokenSource cts;
 

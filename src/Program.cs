@@ -12,7 +12,8 @@ namespace RalreNor
         {
             // To customize application configuration such as set high DPI settings or default font,
             // see https://aka.ms/applicationconfiguration.
-            ApplicationConfiguration.Initialize();
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
 
             // Run the main form
             Application.Run(new formDiscover(Color.Silver, true));

@@ -60,6 +60,9 @@ namespace RalreNor
             // This runs after BuildDiscoverObject because the columns are generated from the
             // binding. The column indexes used there depend on that.
             CustomizeDataGridView(ref DGVDeviceList);
+            // Mono rebuilds the bound columns when the window is first shown, so they are
+            // customised again then.
+            Shown += (s, e) => CustomizeDataGridView(ref DGVDeviceList);
             // The designer already checks Auto, so this raises no CheckedChanged. The timer and
             // the Discover button are therefore set directly below.
             CBAutoDiscover.Checked = true;
