@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -61,6 +62,60 @@ namespace RalreNor.Tests
                 Thread.Sleep(50);
             }
             return condition();
+        }
+
+        /// <summary>Waits for a message box, answers it with the named button and returns its text.</summary>
+        public static string Answer(string button, int milliseconds = 10000)
+        {
+            Form box = null;
+            if (!WaitUntil(() => (box = OpenMessageBox()) != null, milliseconds))
+                return null;
+            string text = Field<string>(box, "msgbox_text");
+            Run(box, () => Field<Button[]>(box, "buttons").First(b => b != null && b.Text.Replace("&", "") == button).PerformClick());
+            WaitUntil(() => box.IsDisposed || !box.Visible);
+            return text;
+        }
+
+        static Form OpenMessageBox()
+        {
+            try
+            {
+                return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The grid's devices in row order.</summary>
+        public static MELDAREL_Device_Timed[] Rows(formDiscover form)
+        {
+            var grid = Find<DataGridView>(form, "DGVDeviceList");
+            return Run(form, () => grid.Rows.Cast<DataGridViewRow>().Select(r => (MELDAREL_Device_Timed)r.DataBoundItem).ToArray());
+        }
+
+        public static DataGridViewRow Row(formDiscover form, string serial)
+        {
+            var grid = Find<DataGridView>(form, "DGVDeviceList");
+            return Run(form, () => grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => ((MELDAREL_Device_Timed)r.DataBoundItem).SerialNumber == serial));
+        }
+
+        public static void Select(formDiscover form, string serial)
+        {
+            var grid = Find<DataGridView>(form, "DGVDeviceList");
+            WaitUntil(() => Row(form, serial) != null);
+            Run(form, () =>
+            {
+                grid.ClearSelection();
+                grid.Rows.Cast<DataGridViewRow>().First(r => ((MELDAREL_Device_Timed)r.DataBoundItem).SerialNumber == serial).Selected = true;
+            });
+        }
+
+        public static void Click(Form form, string button)
+        {
+            var control = Find<Button>(form, button);
+            form.BeginInvoke((Action)(() => control.PerformClick()));
         }
 
         public static void Close(Form form)
