@@ -620,6 +620,11 @@ namespace RalreNor
             return deviceList;
         }
 
+        public List<MELDAREL_Device_ACSI> GetACSIDeviceList()
+        {
+            return ACSIDeviceList;
+        }
+
         /**
          *      AddDeviceToList
          * 
@@ -650,7 +655,8 @@ namespace RalreNor
                 // Find the position of the previous element and replace it with the new one.
                 int index = deviceList.IndexOf(existingDev);
                 // A changed device is replaced at the same index so the row keeps its position.
-                // The new object carries fresh values, and its own lastSeen is set in the copy.
+                // The new object carries fresh values, and its own lastSeen and lastSeenData are
+                // set in the copy.
                 deviceList.Remove(existingDev);
                 deviceList.Insert(index, newDevice);
             }
@@ -727,6 +733,7 @@ namespace RalreNor
             dev.Gateway = IPAddress.Parse(resp.ipGateway.ToString());
             dev.NetworkFlags = resp.networkFlags;
             dev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
+            dev.lastSeenData = DateTime.Now;
             // This second assignment overwrites the raw value above, so NetworkFlags ends up in
             // host byte order, which is what the 0x02 test in EndSession reads.
             dev.NetworkFlags = (uint)IPAddress.NetworkToHostOrder((int)resp.networkFlags);
@@ -750,6 +757,7 @@ namespace RalreNor
             dev.Gateway = IPAddress.Parse(resp.discover.ipGateway.ToString());
             dev.NetworkFlags = resp.discover.networkFlags;
             dev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
+            dev.lastSeenData = DateTime.Now;
             dev.NetworkFlags = (uint)IPAddress.NetworkToHostOrder((int)resp.discover.networkFlags);
             dev.bootloaderVersion = Encoding.Default.GetString(resp.discover.bootloaderVerText).Trim('\0');
             dev.devErrorFlags = resp.devErrorFlags;
@@ -774,7 +782,7 @@ namespace RalreNor
         {
             foreach (MELDAREL_Device_Timed item in deviceList)
             {
-
+                Console.WriteLine($"{item.ModelText}\t{item.FirmwareVersion}\t{item.SerialNumber}\t{item.Location}\t{item.MACAddress}\t{item.IPAddressEffective}\t{item.SubnetMask}\t{item.Gateway}\t{item.lastSeen}");
             }
         }
 
