@@ -214,8 +214,8 @@ namespace RalreNor
                     }
                 }
 
-                //Periodically clear 'resetBindings' if Discover V1 is not being used
-                if (!CBDiscoverV1.Checked)
+                //Clear 'resetBindings' once the reset is applied, if Discover V1 is not being used
+                if (!CBDiscoverV1.Checked && d.TotalMilliseconds >= 1000)
                 {
                     resetBindings = false;
                 }
