@@ -20,7 +20,7 @@ namespace RalreNor.Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             formDiscover form = null;
-            Assert.True(Ui.WaitUntil(() => (form = Application.OpenForms.OfType<formDiscover>().FirstOrDefault(f => f.Visible)) != null, 20000));
+            Assert.True(Ui.WaitUntil(() => (form = Application.OpenForms.OfType<formDiscover>().FirstOrDefault(f => f.Visible && f.Tag == null)) != null, 20000));
             Thread.Sleep(500);
 
             Assert.Equal("MELDAREL Discover Tool v3.0", Ui.Run(form, () => form.Text));

@@ -16,6 +16,7 @@ namespace RalreNor.Tests
             var thread = new Thread(() =>
             {
                 form = create();
+                form.Tag = "test";
                 form.Shown += (s, e) => shown.Set();
                 Application.Run(form);
             });
