@@ -54,7 +54,7 @@ namespace RalreNor.Tests
                 int mark = device.Lines.Length;
 
                 Ui.Click(form, "BtnDiscover");
-                Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null)));
+                Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
                 Thread.Sleep(1500);
                 Assert.Single(device.Lines.Skip(mark), l => l.Contains("recv DISCOVER_REQUEST"));
                 Ui.Close(form);

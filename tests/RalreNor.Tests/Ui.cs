@@ -9,20 +9,42 @@ namespace RalreNor.Tests
     /// <summary>Runs a window on its own UI thread and reaches into it as a user would.</summary>
     static class Ui
     {
+        /// <summary>
+        /// The one UI thread of the run. Mono posts every await continuation of a window to the
+        /// thread that first made a WindowsFormsSynchronizationContext, so all test windows live here.
+        /// </summary>
+        static readonly Control Thread = StartThread();
+
+        static Control StartThread()
+        {
+            Control control = null;
+            var ready = new ManualResetEventSlim();
+            var thread = new System.Threading.Thread(() =>
+            {
+                new WindowsFormsSynchronizationContext();
+                control = new Control();
+                control.CreateControl();
+                IntPtr handle = control.Handle;
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.Wait();
+            return control;
+        }
+
         public static T Start<T>(Func<T> create) where T : Form
         {
-            T form = null;
             var shown = new ManualResetEventSlim();
-            var thread = new Thread(() =>
+            T form = Run(Thread, () =>
             {
-                form = create();
-                form.Tag = "test";
-                form.Shown += (s, e) => shown.Set();
-                Application.Run(form);
+                T created = create();
+                created.Tag = "test";
+                created.Shown += (s, e) => shown.Set();
+                created.Show();
+                return created;
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
             if (!shown.Wait(20000))
                 throw new TimeoutException("the window did not open");
             return form;
@@ -60,7 +82,7 @@ namespace RalreNor.Tests
             {
                 if (condition())
                     return true;
-                Thread.Sleep(50);
+                System.Threading.Thread.Sleep(50);
             }
             return condition();
         }
