@@ -12,6 +12,6 @@ exec unshare --net bash -c '
   $device --ip 127.0.0.2 --mac 00:A0:B0:00:00:02 --serial SN-0002 &
   $device --ip 127.0.0.3 --mac 00:A0:B0:00:00:03 --serial SN-0003 --broadcast-reject &
   $device --ip 127.0.0.4 --mac 00:A0:B0:00:00:04 --serial SN-0004 --v1-only &
-  trap "kill $(jobs -p) 2>/dev/null" EXIT
+  trap "kill \$(jobs -p) 2>/dev/null" EXIT
   mono src/bin/Debug/net48/RalreNor.exe
 '
