@@ -610,6 +610,8 @@ namespace RalreNor
                 if (item != null)
                 {
                     index = MeldarelDiscoverObj.GetDeviceList().IndexOf(item);
+                    // Mono keeps the old row selected as well, so the selection is cleared first.
+                    DGVDeviceList.ClearSelection();
                     DGVDeviceList.Rows[index].Selected = true;
                 }
                 lastColumnOrderIndex = e.ColumnIndex;
