@@ -8,8 +8,10 @@ using Xunit;
 namespace RalreNor.Tests
 {
     /// <summary>Jobs 13-18: the Config Device dialog against stand-in devices.</summary>
-    public class DeviceDialogTests
+    public class DeviceDialogTests : IDisposable
     {
+        public void Dispose() => Ui.CloseAll();
+
         internal static formDiscoverDevice OpenDialog(formDiscover form, string serial)
         {
             Ui.Select(form, serial);

@@ -8,8 +8,10 @@ using Xunit;
 namespace RalreNor.Tests
 {
     /// <summary>Jobs 2-7, 10 and 20: the main window's discovery against stand-in devices.</summary>
-    public class DiscoveryTests
+    public class DiscoveryTests : IDisposable
     {
+        public void Dispose() => Ui.CloseAll();
+
         static formDiscover Open() => Ui.Start(() => new formDiscover(Color.Silver, true));
 
         static void Set(formDiscover form, string checkBox, bool value)

@@ -12,8 +12,10 @@ using static RalreNor.Content;
 namespace RalreNor.Tests
 {
     /// <summary>The rules the discovery and session jobs rest on, fed with packets sent to the program.</summary>
-    public class ProtocolRuleTests
+    public class ProtocolRuleTests : IDisposable
     {
+        public void Dispose() => Ui.CloseAll();
+
         static readonly byte[] Mac = { 0, 0xA0, 0xB0, 0, 0, 0x09 };
 
         static void Send<T>(byte code, T body, byte protocolId = 0xC1, byte major = 3) where T : struct

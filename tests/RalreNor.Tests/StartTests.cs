@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -10,8 +11,10 @@ using Xunit;
 
 namespace RalreNor.Tests
 {
-    public class StartTests
+    public class StartTests : IDisposable
     {
+        public void Dispose() => Ui.CloseAll();
+
         [Fact]
         public void ProgramMainOpensTheWindowOnTheFirstInterfaceWithTheCustomisedColumns()
         {

@@ -141,6 +141,18 @@ namespace RalreNor.Tests
             form.BeginInvoke((Action)(() => control.PerformClick()));
         }
 
+        /// <summary>Closes every window a test left open, dialogs first.</summary>
+        public static void CloseAll()
+        {
+            Func<Form[]> open = () => Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).Reverse().ToArray();
+            Thread.BeginInvoke((Action)(() =>
+            {
+                foreach (Form form in open())
+                    form.Close();
+            }));
+            WaitUntil(() => Run(Thread, () => open().Length == 0), 5000);
+        }
+
         public static void Close(Form form)
         {
             if (!form.IsDisposed)
