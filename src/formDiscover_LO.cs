@@ -63,6 +63,8 @@ namespace RalreNor
             // Mono rebuilds the bound columns when the window is first shown, so they are
             // customised again then.
             Shown += (s, e) => CustomizeDataGridView(ref DGVDeviceList);
+            // Mono shows no row template menu, so the grid carries it; its items act only over a row.
+            DGVDeviceList.ContextMenuStrip = CmsDevice;
             // The designer already checks Auto, so this raises no CheckedChanged. The timer and
             // the Discover button are therefore set directly below.
             CBAutoDiscover.Checked = true;
