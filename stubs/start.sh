@@ -5,6 +5,7 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build stubs/device -v q -nologo >/dev/null
+export FONTCONFIG_FILE="$PWD/stubs/fonts.conf"
 exec unshare --net bash -c '
   ip link set lo up
   ip link set lo multicast on
