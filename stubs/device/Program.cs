@@ -202,7 +202,7 @@ class Device
                 if (sessionId != 0)
                 {
                     lastHeartbeat = DateTime.Now;
-                    Send(HEARTBEAT_ACK, null, replyTo);
+                    Send(HEARTBEAT_ACK, new byte[0], "", replyTo);
                 }
                 break;
             case CommandCode.CONFIG:
@@ -265,21 +265,17 @@ class Device
         };
     }
 
-    void Send(byte code, object body, IPEndPoint to)
+    void Send<T>(byte code, T body, IPEndPoint to) where T : struct
+    {
+        Send(code, Serializer.RawSerialize(body), Describe(body), to);
+    }
+
+    void Send(byte code, byte[] body, string detail, IPEndPoint to)
     {
         var header = new Header_t { protocolId = 0xC1, protocolVerMajor = 0x03, commandCode = code, macAddress = mac };
-        byte[] packet = Serializer.RawSerialize(header);
-        if (body != null)
-        {
-            byte[] bodyBytes = new byte[Marshal.SizeOf(body)];
-            GCHandle handle = GCHandle.Alloc(bodyBytes, GCHandleType.Pinned);
-            Marshal.StructureToPtr(body, handle.AddrOfPinnedObject(), false);
-            handle.Free();
-            packet = packet.Concat(bodyBytes).ToArray();
-        }
-        v3Own.SendTo(packet, to);
+        v3Own.SendTo(Serializer.RawSerialize(header).Concat(body).ToArray(), to);
         string name = Enum.IsDefined(typeof(CommandCode), code) ? ((CommandCode)code).ToString() : code == LOGIN_ACK ? "LOGIN_ACK" : code == HEARTBEAT_ACK ? "HEARTBEAT_ACK" : "FIND_ME_RESPONSE";
-        Log($"send {name}{Describe(body)} to {to}");
+        Log($"send {name}{detail} to {to}");
     }
 
     void Log(string line) => Console.WriteLine(serial + ": " + line);
