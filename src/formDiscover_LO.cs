@@ -34,6 +34,8 @@ namespace RalreNor
         public formDiscover(Color backColor, bool independentApp = true)
         {
             InitializeComponent();
+            // The MELDAREL_UNICAST_ADDRESS setting can point the unicast box's first address elsewhere.
+            TBUnicastRequest.Text = Environment.GetEnvironmentVariable("MELDAREL_UNICAST_ADDRESS") ?? TBUnicastRequest.Text;
             PopulateNetworkInterfaces();
             // PopulateNetworkInterfaces must run first because this call reads the selected
             // interface. Setting SelectedIndex to 0 there raises SelectedIndexChanged, which

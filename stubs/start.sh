@@ -6,6 +6,8 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build stubs/device -v q -nologo >/dev/null
 export FONTCONFIG_FILE="$PWD/stubs/fonts.conf"
+# The unicast box starts on the first stand-in, not on the address typed in the designer.
+export MELDAREL_UNICAST_ADDRESS=127.0.0.2
 exec unshare --net bash -c '
   ip link set lo up
   ip link set lo multicast on
