@@ -45,11 +45,6 @@ namespace RalreNor.Tests
             return found;
         }
 
-        public void Clear()
-        {
-            lock (lines) lines.Clear();
-        }
-
         public void Dispose()
         {
             if (!process.HasExited)
