@@ -16,7 +16,7 @@ namespace RalreNor.Tests
         {
             Ui.Select(form, serial);
             Ui.Click(form, "btnConfigDevice");
-            Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible));
+            Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
             return form.selectedDeviceForm;
         }
 

@@ -123,12 +123,12 @@ namespace RalreNor.Tests
                 Assert.True(device.WaitFor("recv IDENTIFY_REQUEST") >= 0);
 
                 MenuClick(form, point, "toolStripMenuItemConfigDevice");
-                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible));
+                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
                 Ui.Close(form.selectedDeviceForm);
                 Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm == null));
 
                 form.BeginInvoke((Action)(() => Ui.Call(form, "DGVDeviceList_CellDoubleClick", Grid(form), new DataGridViewCellEventArgs(2, 0))));
-                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible));
+                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
                 Assert.Equal("SN-0002", Ui.Run(form.selectedDeviceForm, () => Ui.Find<TextBox>(form.selectedDeviceForm, "TBSerialNumber").Text));
                 Ui.Close(form.selectedDeviceForm);
                 Ui.Close(form);

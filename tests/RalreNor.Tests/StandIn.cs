@@ -26,8 +26,14 @@ namespace RalreNor.Tests
                 RedirectStandardOutput = true,
             };
             process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
-            process.BeginOutputReadLine();
+            // A thread of its own reads the output: under Mono an asynchronous read holds a pool
+            // thread, and the discover code's processing loop needs one.
+            new System.Threading.Thread(() =>
+            {
+                string line;
+                while ((line = process.StandardOutput.ReadLine()) != null)
+                    lock (lines) lines.Add(line);
+            }) { IsBackground = true }.Start();
             if (!Ui.WaitUntil(() => Lines.Any(l => l.Contains(" at " + Ip))))
                 throw new TimeoutException("the stand-in did not start");
         }

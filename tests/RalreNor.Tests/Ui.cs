@@ -95,7 +95,8 @@ namespace RalreNor.Tests
                 return null;
             string text = Field<string>(box, "msgbox_text");
             Run(box, () => Field<Button[]>(box, "buttons").First(b => b != null && b.Text.Replace("&", "") == button).PerformClick());
-            WaitUntil(() => box.IsDisposed || !box.Visible);
+            // The box leaves the open forms once its modal loop has ended.
+            WaitUntil(() => box.IsDisposed || Run(Thread, () => !Application.OpenForms.Cast<Form>().Contains(box)));
             return text;
         }
 
@@ -103,7 +104,7 @@ namespace RalreNor.Tests
         {
             try
             {
-                return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible && f.IsHandleCreated);
             }
             catch (InvalidOperationException)
             {
@@ -155,6 +156,8 @@ namespace RalreNor.Tests
 
         public static void Close(Form form)
         {
+            // A window may show as visible before its handle exists.
+            WaitUntil(() => form.IsHandleCreated || form.IsDisposed);
             if (!form.IsDisposed)
                 Run(form, () => form.Close());
         }
