@@ -16,7 +16,7 @@ namespace RalreNor.Tests
         {
             Ui.Select(form, serial);
             Ui.Click(form, "btnConfigDevice");
-            Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
+            Assert.True(Ui.WaitUntil(() => Ui.DialogShown(form)));
             return form.selectedDeviceForm;
         }
 
@@ -37,7 +37,7 @@ namespace RalreNor.Tests
         {
             using (new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 var dialog = OpenDialog(form, "SN-0002");
                 Assert.Equal(new[] { "DX100", "DX100", "3.1.0", "2026-01-15, 10:30:00", "1.2", "SN-0002", "Rack 1", "00-A0-B0-00-00-02", "127.0.0.2", "127.0.0.2", "255.0.0.0", "127.0.0.1" },
                     new[] { "TBModelCode", "TBModelName", "TBFirmwareVer", "TBFirmwareDate", "TBBootloaderVer", "TBSerialNumber", "TBLocation", "TBMACAddress", "TBIPAddressEffective", "TBIPAddressStatic", "TBSubnetMask", "TBGateway" }.Select(b => Text(dialog, b)));
@@ -57,7 +57,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 var dialog = OpenDialog(form, "SN-0002");
                 int mark = device.Lines.Length;
                 Press(dialog, "BtnEditSaveConfig");
@@ -83,7 +83,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 var dialog = OpenDialog(form, "SN-0002");
                 int mark = device.Lines.Length;
                 Press(dialog, "BtnEditSaveConfig");
@@ -114,7 +114,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(3, "--broadcast-reject"))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 var dialog = OpenDialog(form, "SN-0003");
                 int mark = device.Lines.Length;
                 Press(dialog, "BtnEditSaveConfig");
@@ -135,7 +135,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 var dialog = OpenDialog(form, "SN-0002");
                 int mark = device.Lines.Length;
                 Ui.Click(dialog, "BtnReset");
@@ -154,7 +154,7 @@ namespace RalreNor.Tests
         public void HeartbeatsKeepTheSessionAndMissingAcksTimeItOut()
         {
             var device = new StandIn(2);
-            var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+            var form = Ui.Open();
             var dialog = OpenDialog(form, "SN-0002");
             Press(dialog, "BtnEditSaveConfig");
             Press(dialog, "BtnEditSaveConfig");
@@ -177,7 +177,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(4, "--v1-only"))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 Ui.Run(form, () => Ui.Find<CheckBox>(form, "CBDiscoverV1").Checked = true);
                 var dialog = OpenDialog(form, "SN-0004");
                 Assert.False(Ui.Run(dialog, () => Ui.Find<Button>(dialog, "BtnReset").Enabled));

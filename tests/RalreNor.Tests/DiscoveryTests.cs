@@ -12,8 +12,6 @@ namespace RalreNor.Tests
     {
         public void Dispose() => Ui.CloseAll();
 
-        static formDiscover Open() => Ui.Start(() => new formDiscover(Color.Silver, true));
-
         static void Set(formDiscover form, string checkBox, bool value)
         {
             var box = Ui.Find<CheckBox>(form, checkBox);
@@ -27,7 +25,7 @@ namespace RalreNor.Tests
         {
             using (new StandIn(2))
             {
-                var form = Open();
+                var form = Ui.Open();
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
                 var listed = Ui.Rows(form).Single();
                 Assert.Equal(MELDAREL_Device_Types._DEVICE_TYPE_DX100, listed.ModelCode);
@@ -48,7 +46,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(2))
             {
-                var form = Open();
+                var form = Ui.Open();
                 Set(form, "CBAutoDiscover", false);
                 Assert.True(Ui.Run(form, () => Ui.Find<Button>(form, "BtnDiscover").Enabled));
                 Thread.Sleep(600);
@@ -69,7 +67,7 @@ namespace RalreNor.Tests
             using (var other = new StandIn(2))
             using (var device = new StandIn(3))
             {
-                var form = Open();
+                var form = Ui.Open();
                 var box = Ui.Find<TextBox>(form, "TBUnicastRequest");
                 Ui.Run(form, () =>
                 {
@@ -99,7 +97,7 @@ namespace RalreNor.Tests
         {
             using (var device = new StandIn(2))
             {
-                var form = Open();
+                var form = Ui.Open();
                 Set(form, "CBRequestUnicastResponse", true);
                 Thread.Sleep(600);
                 Clear(form);
@@ -115,7 +113,7 @@ namespace RalreNor.Tests
         {
             using (new StandIn(4, "--v1-only"))
             {
-                var form = Open();
+                var form = Ui.Open();
                 Set(form, "CBDiscoverV1", true);
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0004") != null));
                 var listed = Ui.Rows(form).Single();
@@ -129,7 +127,7 @@ namespace RalreNor.Tests
         [Fact]
         public void ASilentDeviceTurnsRedAndComesBackWhenItAnswersAgain()
         {
-            var form = Open();
+            var form = Ui.Open();
             using (new StandIn(2))
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
             Func<Color> color = () => Ui.Run(form, () => Ui.Row(form, "SN-0002").DefaultCellStyle.ForeColor);
@@ -145,7 +143,7 @@ namespace RalreNor.Tests
             using (var device = new StandIn(2))
             using (var old = new StandIn(4, "--v1-only"))
             {
-                var form = Open();
+                var form = Ui.Open();
                 Set(form, "CBDiscoverV1", true);
                 Ui.Select(form, "SN-0002");
                 Ui.Click(form, "btnIdentify");

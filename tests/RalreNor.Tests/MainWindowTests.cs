@@ -37,7 +37,7 @@ namespace RalreNor.Tests
 
         static formDiscover OpenWithBoth(bool independent = true)
         {
-            var form = Ui.Start(() => new formDiscover(Color.Silver, independent));
+            var form = Ui.Open(independent);
             Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null && Ui.Row(form, "SN-0003") != null));
             return form;
         }
@@ -47,7 +47,7 @@ namespace RalreNor.Tests
         {
             using (new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
                 Ui.Run(form, () =>
                 {
@@ -123,12 +123,12 @@ namespace RalreNor.Tests
                 Assert.True(device.WaitFor("recv IDENTIFY_REQUEST") >= 0);
 
                 MenuClick(form, point, "toolStripMenuItemConfigDevice");
-                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
+                Assert.True(Ui.WaitUntil(() => Ui.DialogShown(form)));
                 Ui.Close(form.selectedDeviceForm);
                 Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm == null));
 
                 form.BeginInvoke((Action)(() => Ui.Call(form, "DGVDeviceList_CellDoubleClick", Grid(form), new DataGridViewCellEventArgs(2, 0))));
-                Assert.True(Ui.WaitUntil(() => form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated));
+                Assert.True(Ui.WaitUntil(() => Ui.DialogShown(form)));
                 Assert.Equal("SN-0002", Ui.Run(form.selectedDeviceForm, () => Ui.Find<TextBox>(form.selectedDeviceForm, "TBSerialNumber").Text));
                 Ui.Close(form.selectedDeviceForm);
                 Ui.Close(form);
@@ -140,7 +140,7 @@ namespace RalreNor.Tests
         {
             using (new StandIn(2))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
                 var before = form.MeldarelDiscoverObj;
                 var beforeV1 = Ui.Field<MELDAREL.Tools.MELDAREL_Discover>(form, "MeldarelDiscV1");

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -138,7 +137,7 @@ namespace RalreNor.Tests
             using (var device = new StandIn(2))
             using (var other = new MELDAREL_Discover("lo", false, false))
             {
-                var form = Ui.Start(() => new formDiscover(Color.Silver, true));
+                var form = Ui.Open();
                 Assert.True(Ui.WaitUntil(() => Ui.Row(form, "SN-0002") != null));
                 other.SendLoginReq(Ui.Rows(form).Single());
                 Assert.True(device.WaitFor("send LOGIN_ACK result 0") >= 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -34,12 +35,13 @@ namespace RalreNor.Tests
             return control;
         }
 
-        public static T Start<T>(Func<T> create) where T : Form
+        /// <summary>Opens the main window as the program or a calling program makes it.</summary>
+        public static formDiscover Open(bool independentApp = true)
         {
             var shown = new ManualResetEventSlim();
-            T form = Run(Thread, () =>
+            formDiscover form = Run(Thread, () =>
             {
-                T created = create();
+                var created = new formDiscover(Color.Silver, independentApp);
                 created.Tag = "test";
                 created.Shown += (s, e) => shown.Set();
                 created.Show();
@@ -127,13 +129,19 @@ namespace RalreNor.Tests
 
         public static void Select(formDiscover form, string serial)
         {
-            var grid = Find<DataGridView>(form, "DGVDeviceList");
-            WaitUntil(() => Row(form, serial) != null);
+            DataGridViewRow row = null;
+            WaitUntil(() => (row = Row(form, serial)) != null);
             Run(form, () =>
             {
-                grid.ClearSelection();
-                grid.Rows.Cast<DataGridViewRow>().First(r => ((MELDAREL_Device_Timed)r.DataBoundItem).SerialNumber == serial).Selected = true;
+                Find<DataGridView>(form, "DGVDeviceList").ClearSelection();
+                row.Selected = true;
             });
+        }
+
+        /// <summary>Whether the main window's Config Device dialog is open and ready for input.</summary>
+        public static bool DialogShown(formDiscover form)
+        {
+            return form.selectedDeviceForm != null && form.selectedDeviceForm.Visible && form.selectedDeviceForm.IsHandleCreated;
         }
 
         public static void Click(Form form, string button)
