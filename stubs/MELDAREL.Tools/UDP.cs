@@ -1,6 +1,7 @@
 // Stand-in for the maker's MELDAREL.Tools library, which no registry serves: the UDP socket
 // wrapper that the discover code calls, on a real socket. Multicast is sent and joined on the
-// selected interface only, the first interface when none is selected.
+// selected interface only, the first interface when none is selected. Only interfaces with an
+// IPv4 address are listed, the only ones it can serve.
 using System;
 using System.Linq;
 using System.Net;
@@ -27,7 +28,9 @@ namespace MELDAREL.Tools
 
         public static string[] GetNetworkInterfaceNames()
         {
-            return NetworkInterface.GetAllNetworkInterfaces().Select(n => n.Name).ToArray();
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetwork))
+                .Select(n => n.Name).ToArray();
         }
 
         public void SelectNetworkInterface(string name)
