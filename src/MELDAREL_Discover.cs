@@ -18,7 +18,7 @@ namespace RalreNor
     public class MELDAREL_Discover : IDisposable
     {
         public enum Error_Codes { NO_ERROR = 0 }
-        public enum Session_States { LOGGED_IN = 1 }
+        public enum Session_States { LOGGED_IN = MELDAREL_Discover_Protocol_Session.MELDAREL_Discover_Protocol_Session_State.MELDAREL_SESSION_LOGGED_IN }
 
         MELDAREL.Tools.UDP sckM;
 
