@@ -23,8 +23,8 @@ namespace RalreNor
         MELDAREL.Tools.UDP sckM;
 
         /// <summary>
-        /// Filled by the socket callback and drained by the processing loop. Only packets whose
-        /// header validates are queued.
+        /// Filled by the socket callback and drained by the processing loop, each under a lock on
+        /// the queue. Only packets whose header validates are queued.
         /// </summary>
         Queue<byte[]> commandQueue;
 
@@ -172,11 +172,12 @@ namespace RalreNor
 
         public void Dispose()
         {
-            // Discover shuts down not because of user action. We need to end heartbeats first
+            // Discover shuts down not because of user action. The processing loop is cancelled
+            // first, then the heartbeats are ended, before the session is dropped
+            cts.Cancel();
             session.Dispose();
             session = null;
             if (sckM != null) sckM.Close();
-            cts.Cancel();
             cts.Dispose();
         }
 
@@ -371,9 +372,8 @@ namespace RalreNor
 
             // The pre-decrement gives at most 9 disable sends, 500 ms apart, about 4.5 s. The loop
             // stops early once bit 0x02 of the device's NetworkFlags is set. That value is the one
-            // held by session.Device, which is changed here only if that same object is updated
-            // elsewhere.
-            while (broadcastReject == true && (--BroadcastRejectRetries > 0) && ((session.Device.NetworkFlags & 0x02) == 0))
+            // held by session.Device, which AddDeviceToList points at the entry that replaces it.
+            while (broadcastReject == true && (--BroadcastRejectRetries > 0) && session.Device != null && ((session.Device.NetworkFlags & 0x02) == 0))
             {
                 SendDisableBroadcast(session.Device);
                 await Task.Delay(500);
@@ -431,7 +431,7 @@ namespace RalreNor
             // If the command is null, or there is no data, don't add the command
             // If command has incorrect character code, don't add the command
             if (command != null && command.Length > 0 &&  ValidateCommand(command))
-                commandQueue.Enqueue(command);
+                lock (commandQueue) commandQueue.Enqueue(command);
         }
 
         /**
@@ -481,7 +481,7 @@ namespace RalreNor
                         byte commandCode;
 
                         // Dequeue the queue 
-                        temp = commandQueue.Dequeue();
+                        lock (commandQueue) temp = commandQueue.Dequeue();
 
                         if (temp != null)
                         {
@@ -612,7 +612,7 @@ namespace RalreNor
                 Thread.Sleep(10);
             }
             // Packets still queued at cancellation are discarded unprocessed.
-            commandQueue.Clear();   // Clearing the queue when Cancellation is requested
+            lock (commandQueue) commandQueue.Clear();   // Clearing the queue when Cancellation is requested
         }
 
         public List<MELDAREL_Device_Timed> GetDeviceList()
@@ -642,31 +642,39 @@ namespace RalreNor
             newDevice.FindMe = findMe;
             // Devices are keyed by the MAC text produced by BitConverter, for example
             // "00-1A-2B-3C-4D-5E". A device that changes IP but keeps its MAC replaces its entry.
-            existingDev = deviceList.Find(x => x.MACAddress == newDevice.MACAddress);
-
-            // Verifying that the device already exists
-            if (existingDev == null)
+            // The list is locked while it is searched and changed, as the callers that sort,
+            // clear or merge V1 replies into it from the UI thread lock it too.
+            lock (deviceList)
             {
-                deviceList.Add(newDevice);
-            }
-            else if (!existingDev.SameValueAs(newDevice))/* check if the existing device has the same parameter as the new one so that the UI leaves highlighted the cells that have been change
-                                                               The parameters should be the same according with the discovery protocol but also when changing the name the flags changes*/
-            {
-                // Find the position of the previous element and replace it with the new one.
-                int index = deviceList.IndexOf(existingDev);
-                // A changed device is replaced at the same index so the row keeps its position.
-                // The new object carries fresh values, and its own lastSeen and lastSeenData are
-                // set in the copy.
-                deviceList.Remove(existingDev);
-                deviceList.Insert(index, newDevice);
-            }
-            else
-            {
-                //If the the device is the same, update the "last seen" time
-                existingDev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
-                existingDev.lastSeenData = DateTime.Now;
+                existingDev = deviceList.Find(x => x.MACAddress == newDevice.MACAddress);
+
+                // Verifying that the device already exists
+                if (existingDev == null)
+                {
+                    deviceList.Add(newDevice);
+                }
+                else if (!existingDev.SameValueAs(newDevice))/* check if the existing device has the same parameter as the new one so that the UI leaves highlighted the cells that have been change
+                                                                   The parameters should be the same according with the discovery protocol but also when changing the name the flags changes*/
+                {
+                    // Find the position of the previous element and replace it with the new one.
+                    int index = deviceList.IndexOf(existingDev);
+                    // A changed device is replaced at the same index so the row keeps its position.
+                    // The new object carries fresh values, and its own lastSeen and lastSeenData are
+                    // set in the copy.
+                    deviceList.Remove(existingDev);
+                    deviceList.Insert(index, newDevice);
+                    // A session opened on the old entry follows it to the new one.
+                    if (session != null && session.Device == existingDev)
+                        session.Device = newDevice;
+                }
+                else
+                {
+                    //If the the device is the same, update the "last seen" time
+                    existingDev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
+                    existingDev.lastSeenData = DateTime.Now;
 
 
+                }
             }
             
 
@@ -683,28 +691,31 @@ namespace RalreNor
 
             CopyExtendedDiscoverRespToMELDARELDevice(ref temp, ref newDevice);
 
-            existingDev = ACSIDeviceList.Find(x => x.MACAddress == newDevice.MACAddress);
-
-            // Verifying that the device already exists
-            if (existingDev == null)
+            lock (ACSIDeviceList)
             {
-                ACSIDeviceList.Add(newDevice);
-            }
-            else if (!existingDev.SameACSIValueAs(newDevice))/* check if the existing device has the same parameter as the new one so that the UI leaves highlighted the cells that have been change
-                                                               The parameters should be the same according with the discovery protocol but also when changing the name the flags changes*/
-            {
-                // Find the position of the previous element and replace it with the new one.
-                int index = ACSIDeviceList.IndexOf(existingDev);
-                ACSIDeviceList.Remove(existingDev);
-                ACSIDeviceList.Insert(index, newDevice);
-            }
-            else
-            {
-                //If the the device is the same, update the "last seen" time
-                existingDev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
-                existingDev.lastSeenData = DateTime.Now;
+                existingDev = ACSIDeviceList.Find(x => x.MACAddress == newDevice.MACAddress);
+
+                // Verifying that the device already exists
+                if (existingDev == null)
+                {
+                    ACSIDeviceList.Add(newDevice);
+                }
+                else if (!existingDev.SameACSIValueAs(newDevice))/* check if the existing device has the same parameter as the new one so that the UI leaves highlighted the cells that have been change
+                                                                   The parameters should be the same according with the discovery protocol but also when changing the name the flags changes*/
+                {
+                    // Find the position of the previous element and replace it with the new one.
+                    int index = ACSIDeviceList.IndexOf(existingDev);
+                    ACSIDeviceList.Remove(existingDev);
+                    ACSIDeviceList.Insert(index, newDevice);
+                }
+                else
+                {
+                    //If the the device is the same, update the "last seen" time
+                    existingDev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
+                    existingDev.lastSeenData = DateTime.Now;
 
 
+                }
             }
             
 
@@ -794,6 +805,8 @@ namespace RalreNor
                 // throws. A known property with no case below leaves the list unchanged.
                 var property = typeof(MELDAREL_Device_Timed).GetProperty(propertyName)!.Name;
 
+                // The list is sorted under its lock, so a reply added meanwhile waits.
+                lock (deviceList)
                 switch (property)
                 {
                     case "SerialNumber":
@@ -913,7 +926,7 @@ namespace RalreNor
                 if (deviceList.Count > 0)
                 {
                     //Remove all the content in the device list
-                    deviceList.RemoveAll(x => x != null);
+                    lock (deviceList) deviceList.RemoveAll(x => x != null);
                     //Inform the manager that a change in the list has been done
                     if (DeviceListChangedEvent != null)
                         DeviceListChangedEvent(this, EventArgs.Empty);
@@ -927,7 +940,7 @@ namespace RalreNor
                 if (ACSIDeviceList.Count > 0)
                 {
                     //Remove all the content in the device list
-                    ACSIDeviceList.RemoveAll(x => x != null);
+                    lock (ACSIDeviceList) ACSIDeviceList.RemoveAll(x => x != null);
                     //Inform the manager that a change in the list has been done
                     if (DeviceACSIListChangedEvent != null)
                         DeviceACSIListChangedEvent(this, EventArgs.Empty);

@@ -213,7 +213,7 @@ namespace RalreNor
                     else
                     {
                         //Remove row color
-                        DGVDeviceList.BackgroundColor = System.Drawing.SystemColors.Control;
+                        row.DefaultCellStyle.BackColor = SystemColors.Window;
                         row.DefaultCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
                     }
                 }
@@ -316,6 +316,8 @@ namespace RalreNor
                 devices = MeldarelDiscV1.GetFoundDevices();
                 if (devices != null) {
 
+                    // Merged under the list's lock, as discover replies change it from the pool thread.
+                    lock (MeldarelDiscoverObj.GetDeviceList())
                     for (int i = 0; i < devices.Length; i++)
                     {
                         MELDAREL_Device_Timed newDevice = convertFormatDiscoverV1(devices[i]);
