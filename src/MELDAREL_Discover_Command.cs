@@ -59,8 +59,9 @@ namespace RalreNor
         /// </summary>
         public void SetSerializedHeader(byte[] data)
         {
-            // Take only the header bytes
+            // Take only the header bytes, zero-padded when the packet is shorter
             data = data.Take(HeaderSize).ToArray();
+            Array.Resize(ref data, HeaderSize);
 
             // Initialize the header structure
             InitStruct(ref header);
@@ -80,9 +81,7 @@ namespace RalreNor
         public bool ValidateHeader(ref byte[] command)
         {
             bool ret = false;
-            // This checks that the array is non-empty but then reads two bytes, so a one-byte
-            // array still throws.
-            if ((command != null) && (command.Length > 0))
+            if ((command != null) && (command.Length > 1))
                 if (command[0] == header.protocolId && command[1] == header.protocolVerMajor)
                     ret = true;
 
@@ -247,10 +246,10 @@ namespace RalreNor
 
             Header.SetSerializedHeader(packet);
                 
-            // Negative when the packet is shorter than the header; that value passes the check and
-            // Array.Copy then throws.
+            // Negative when the packet is shorter than the header; such a packet, like a longer
+            // one, leaves the body unchanged.
             int length = packet.Length - Header.HeaderSize;
-            if (length <= Marshal.SizeOf(Discover_Resp))
+            if (length >= 0 && length <= Marshal.SizeOf(Discover_Resp))
             {
                 Array.Copy(packet, Header.HeaderSize, body, 0, length);
                 SetSerializedBody(body);
@@ -377,12 +376,13 @@ namespace RalreNor
             Extended_Discover_Resp.micModels = new byte[32];
             Extended_Discover_Resp.ACSINetCompatible = false;
             Extended_Discover_Resp.clusterID = 0;
+            Extended_Discover_Resp.clusterName = new byte[32];
             Extended_Discover_Resp.dummy = new byte[2];
         }
 
         /// <summary>
-        /// Same length rule as the plain reply: shorter packets are zero-padded, longer ones leave
-        /// the body unchanged.
+        /// Same length rule as the plain reply: shorter packets are zero-padded, longer ones and
+        /// ones shorter than the header leave the body unchanged.
         /// </summary>
         public override void SetSerializedPacket(byte[] packet)
         {
@@ -391,7 +391,7 @@ namespace RalreNor
             Header.SetSerializedHeader(packet);
 
             int length = packet.Length - Header.HeaderSize;
-            if (length <= Marshal.SizeOf(Extended_Discover_Resp))
+            if (length >= 0 && length <= Marshal.SizeOf(Extended_Discover_Resp))
             {
                 Array.Copy(packet, Header.HeaderSize, body, 0, length);
                 SetSerializedBody(body);

@@ -47,8 +47,11 @@ namespace RalreNor.Tests
                 Send(2, Response(1, "Rack 1"), major: 2);
                 Thread.Sleep(500);
                 Assert.Empty(discover.GetDeviceList());
+                using (var client = new UdpClient())
+                    foreach (byte[] cut in new[] { new byte[] { 0xC1 }, new byte[] { 0xC1, 3, 0, 2 }, new byte[] { 0xC1, 3, 0, 18 } })
+                        client.Send(cut, cut.Length, "127.0.0.1", 60002);
                 Send(2, Response(1, "Rack 1"));
-                Assert.True(Ui.WaitUntil(() => discover.GetDeviceList().Count == 1));
+                Assert.True(Ui.WaitUntil(() => discover.GetDeviceList().Any(d => d.SerialNumber == "SN-1")));
             }
         }
 
