@@ -19,8 +19,9 @@ namespace RalreNor
             public const byte MELDAREL_SESSION_LOGGED_IN = 1;
         }
 
-        // Cancellation support
+        // Cancellation support; ctsLock guards cts against the heartbeat thread and the owner
         private CancellationTokenSource cts;
+        private readonly object ctsLock = new object();
 
         // Properties
         public ushort Id { get; set; }
@@ -76,7 +77,8 @@ namespace RalreNor
                     loginResult = "Logged";
                     State = 1;
 
-                    // Starts the heartbeat thread
+                    // Starts the heartbeat thread, after stopping one left from an earlier login
+                    Dispose();
                     cts = new CancellationTokenSource();
                     ThreadPool.QueueUserWorkItem(Hearbeat, cts.Token);
                     break;
@@ -156,6 +158,7 @@ namespace RalreNor
         /// </summary>
         public void End()
         {
+            lock (ctsLock)
             if (cts != null)
             {
                 Id = 0;
@@ -168,6 +171,7 @@ namespace RalreNor
 
         public void Dispose()
         {
+            lock (ctsLock)
             if (cts != null)
             {
                 cts.Cancel();

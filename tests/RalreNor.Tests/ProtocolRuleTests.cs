@@ -114,6 +114,15 @@ namespace RalreNor.Tests
                 Send(13, new Config_ack_t { dummy = new byte[3] });
                 Thread.Sleep(500);
                 Assert.Empty(acks);
+
+                discover.SendLoginReq(Absent());
+                Send(5, new Login_Resp_t { result = 0, sessionId = 8 });
+                Thread.Sleep(300);
+                Send(7, new Login_ACK_t { result = 0, sessionID = 8 });
+                Assert.True(Ui.WaitUntil(() => results.Count == 3));
+                Assert.True(Ui.WaitUntil(() => results.Count == 4, 15000));
+                Thread.Sleep(2500);
+                Assert.Equal(new byte[] { 4, 0, 0, 4 }, results);
             }
         }
 
