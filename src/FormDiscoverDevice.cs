@@ -115,10 +115,8 @@ namespace RalreNor
                 TBSubnetMask.Text = device.SubnetMask == null ? " " : device.SubnetMask.ToString();
                 TBGateway.Text = device.Gateway == null ? " " : device.Gateway.ToString();
                 CBDhcp.Enabled = false;
-                // Bit 0x01 of NetworkFlags drives the DHCP box. The box is only ever set here,
-                // never cleared.
-                if ((device.NetworkFlags & 0x01) != 0)
-                    CBDhcp.Checked = true;
+                // Bit 0x01 of NetworkFlags drives the DHCP box.
+                CBDhcp.Checked = (device.NetworkFlags & 0x01) != 0;
             }
 
             deviceInitialized = true;
@@ -288,7 +286,13 @@ namespace RalreNor
                 }
                 catch (Exception)
                 {
-
+                    // A failed send is shown as a login error.
+                    Program.SafeInvoke(this, delegate ()
+                    {
+                        lblConfigAck.Text = "Error (Try Again)";
+                        lblConfigAck.ForeColor = Color.Red;
+                    }
+                    );
                 }
             }
         }
@@ -496,8 +500,7 @@ namespace RalreNor
                 TBSubnetMask.Text = device.SubnetMask == null ? " " : device.SubnetMask.ToString();
                 TBGateway.Text = device.Gateway == null ? " " : device.Gateway.ToString();
                 CBDhcp.Enabled = false;
-                if ((device.NetworkFlags & 0x01) != 0)
-                    CBDhcp.Checked = true;
+                CBDhcp.Checked = (device.NetworkFlags & 0x01) != 0;
                 EnableEditMode(false);
             }
         }

@@ -93,8 +93,10 @@ namespace RalreNor.Tests
                 Thread.Sleep(1000);
                 Assert.Equal(-1, device.WaitFor("LOGIN", mark, 0));
 
+                Ui.Run(dialog, () => Ui.Find<CheckBox>(dialog, "CBDhcp").Checked = true);
                 Press(dialog, "BtnCancel");
                 Assert.Equal("127.0.0.2", Text(dialog, "TBIPAddressStatic"));
+                Assert.False(Ui.Run(dialog, () => Ui.Find<CheckBox>(dialog, "CBDhcp").Checked));
                 Assert.Equal("Edit", Text(dialog, "BtnEditSaveConfig"));
 
                 Press(dialog, "BtnEditSaveConfig");
