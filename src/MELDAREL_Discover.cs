@@ -72,7 +72,7 @@ namespace RalreNor
         /**
          *      MELDAREL_Discover constructor
          * 
-         *      networkInfterfaceName   :        The network adapter ID (name) as string
+         *      networkInterfaceName    :        The network adapter ID (name) as string
          *      unicastRequest          :        True = unicast sent, false = multicast sent
          *      requestUnicastResponse  :        True = unicast replies, false = multicast replies
          *      
@@ -496,11 +496,11 @@ namespace RalreNor
                                     dr.SetSerializedPacket(temp);
                                     AddDeviceToList(dr, true);
                                     break;
-                                case 2:       //device discover
+                                case (byte)CommandCode.DISCOVER_RESPONSE:  //device discover
                                     dr.SetSerializedPacket(temp);
                                     AddDeviceToList(dr);
                                     break;
-                                case 5:       //login response
+                                case (byte)CommandCode.LOGIN_RESPONSE:  //login response
                                     if ( ((runtimeFlags & 0x00000001) == 0) )
                                         break;
                                     // Clearing bit 0 before parsing means a second login response
@@ -514,14 +514,14 @@ namespace RalreNor
                                         // The Id must be stored before SendLogin, which copies it
                                         // into the login packet and later compares it with the
                                         // ack.
-                                        session.Id = (ushort)tempResp.sessionId;
+                                        session.Id = tempResp.sessionId;
                                         SendLogin();
                                     }
                                     else
                                     {
                                         // A nonzero result ends the login here. Login and ack
                                         // steps are not sent.
-                                        session.SetLoginResult((ushort)tempResp.sessionId, tempResp.result);
+                                        session.SetLoginResult(tempResp.sessionId, tempResp.result);
                                     }
 
                                     break;
@@ -549,14 +549,13 @@ namespace RalreNor
                                 case 10:      //heartbeat ack
                                     session.Heartbeat_ACK();
                                     break;
-                                case 13:      //configuration ack
+                                case (byte)CommandCode.CONFIG_ACK:  //configuration ack
                                     // A configuration ack is accepted only while a SendConfig is
                                     // pending (bit 2). Acks that arrive unasked are ignored.
                                     if ( ((runtimeFlags & 0x00000004) == 0) )
                                         break;
                                     configAck.SetSerializedPacket(temp);
                                     MELDAREL_Discover_EventArgs e = new MELDAREL_Discover_EventArgs(configAck.GetResult());
-                                    configAck.GetResult();
                                     runtimeFlags &= 0xFFFFFFFB;
                                     // Exceptions thrown by ConfigAckEvent handlers are swallowed
                                     // so that a faulty subscriber cannot end the processing loop.
@@ -570,7 +569,7 @@ namespace RalreNor
                                     }
 
                                     break;
-                                case 18:      //device extended discover
+                                case (byte)CommandCode.EXTENDED_DISCOVER_RESPONSE:  //device extended discover
                                     edr.SetSerializedPacket(temp);
                                     AddDeviceToACSIList(edr);
                                     break;
@@ -742,11 +741,10 @@ namespace RalreNor
             dev.IPAddressStatic = IPAddress.Parse(resp.ipAddressStatic.ToString());
             dev.SubnetMask = IPAddress.Parse(resp.ipSubnetMask.ToString());
             dev.Gateway = IPAddress.Parse(resp.ipGateway.ToString());
-            dev.NetworkFlags = resp.networkFlags;
             dev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
             dev.lastSeenData = DateTime.Now;
-            // This second assignment overwrites the raw value above, so NetworkFlags ends up in
-            // host byte order, which is what the 0x02 test in EndSession reads.
+            // NetworkFlags is kept in host byte order, which is what the 0x02 test in EndSession
+            // reads.
             dev.NetworkFlags = (uint)IPAddress.NetworkToHostOrder((int)resp.networkFlags);
 			dev.bootloaderVersion = Encoding.Default.GetString(resp.bootloaderVerText).Trim('\0');
         }
@@ -766,7 +764,6 @@ namespace RalreNor
             dev.IPAddressStatic = IPAddress.Parse(resp.discover.ipAddressStatic.ToString());
             dev.SubnetMask = IPAddress.Parse(resp.discover.ipSubnetMask.ToString());
             dev.Gateway = IPAddress.Parse(resp.discover.ipGateway.ToString());
-            dev.NetworkFlags = resp.discover.networkFlags;
             dev.lastSeen = DateTime.Now.ToString("HH:mm:ss");
             dev.lastSeenData = DateTime.Now;
             dev.NetworkFlags = (uint)IPAddress.NetworkToHostOrder((int)resp.discover.networkFlags);
