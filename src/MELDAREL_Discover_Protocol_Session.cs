@@ -75,12 +75,12 @@ namespace RalreNor
             {
                 case 0x00:  // Logged
                     loginResult = "Logged";
-                    State = 1;
+                    State = MELDAREL_Discover_Protocol_Session_State.MELDAREL_SESSION_LOGGED_IN;
 
                     // Starts the heartbeat thread, after stopping one left from an earlier login
                     Dispose();
                     cts = new CancellationTokenSource();
-                    ThreadPool.QueueUserWorkItem(Hearbeat, cts.Token);
+                    ThreadPool.QueueUserWorkItem(Heartbeat, cts.Token);
                     break;
 
                 case 0x01:  // Busy
@@ -117,7 +117,7 @@ namespace RalreNor
         /// Runs on a pool thread: it raises HeartBeatEvent every second and ends the session when
         /// no ACK has arrived for over 10 seconds.
         /// </summary>
-        private void Hearbeat(object obj)
+        private void Heartbeat(object obj)
         {
             CancellationToken Token = (CancellationToken)obj;
 
