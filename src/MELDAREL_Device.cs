@@ -24,7 +24,6 @@ namespace RalreNor
         private string location;
         private string macAddress;
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
         private IPAddress ipAddressEffective;
         private IPAddress ipAddressStatic;
         private UInt32 networkFlags;
@@ -45,15 +44,15 @@ namespace RalreNor
         {
             get
             {
-                string seperator = ", ";
+                string separator = ", ";
                 // The separator is dropped when either part is null or empty, so only one part
                 // shows, e.g. "2021-03-04" alone rather than "2021-03-04, ".
                 if ((FirmwareDate == null) || (FirmwareDate == "") ||
                     (FirmwareTime == null) || (FirmwareTime == ""))
                 {
-                    seperator = "";
+                    separator = "";
                 }
-                return FirmwareDate + seperator + FirmwareTime;
+                return FirmwareDate + separator + FirmwareTime;
             }
         }
         public string SerialNumber { get => serialNumber; set => serialNumber = value; }
@@ -180,8 +179,7 @@ namespace RalreNor
         /// </summary>
         public bool SameACSIValueAs(MELDAREL_Device_ACSI device)
         {
-            bool isTheSame = true;
-            isTheSame = SameValueAs(device);
+            bool isTheSame = SameValueAs(device);
             if (device.devErrorFlags != devErrorFlags)
             {
                 isTheSame = false;
