@@ -117,10 +117,7 @@ namespace RalreNor
             header.unicastResponse = unicastResponse;
         }
 
-        /// <summary>
-        /// Returns the same unicastResponse field that SetUnicastResponse writes.
-        /// </summary>
-        public byte GetMulticastResponse()
+        public byte GetUnicastResponse()
         {
             return header.unicastResponse;
         }
@@ -820,10 +817,7 @@ namespace RalreNor
 
         public MELDAREL_Discover_Protocol_Software_Reset()
         {
-            resetcmd = new Reset_t
-            {
-
-            };
+            resetcmd = new Reset_t();
             Header = new MELDAREL_Discover_Protocol_Header((byte)CommandCode.SOFTWARE_RESET);
         }
 
