@@ -127,12 +127,10 @@ namespace RalreNor
             {
                 // An unparsable address sends nothing this tick. The text box already shows such
                 // text in red.
-                IPAddress destIP = new IPAddress(0);
-                if (IPAddress.TryParse(TBUnicastRequest.Text, out destIP))
+                if (IPAddress.TryParse(TBUnicastRequest.Text, out IPAddress destIP))
                 {
                     MeldarelDiscoverObj.SendRequest(destIP);
                 }
-                destIP = null;
             }
             else
             {
@@ -162,7 +160,7 @@ namespace RalreNor
                     try
                     {
                       device = (MELDAREL_Device_Timed)DGVDeviceList.SelectedRows[0].DataBoundItem;
-                    } catch (Exception ex) { };
+                    } catch (Exception) { };
                 }
 
                 // Whatever raises the flag, ResetBindings runs at most once per 1000 ms.
@@ -312,8 +310,7 @@ namespace RalreNor
             }
             else
             {
-                MELDAREL.Tools.MELDAREL_Discover.sMELDAREL_DEVICE[] devices = null;
-                devices = MeldarelDiscV1.GetFoundDevices();
+                MELDAREL.Tools.MELDAREL_Discover.sMELDAREL_DEVICE[] devices = MeldarelDiscV1.GetFoundDevices();
                 if (devices != null) {
 
                     // Merged under the list's lock, as discover replies change it from the pool thread.
@@ -378,15 +375,15 @@ namespace RalreNor
         /// Location gets "-", and bootloaderVersion stays null, which is how V1 entries are
         /// recognised elsewhere. IPAddress.Parse throws FormatException on a malformed ip.
         /// </summary>
-        private MELDAREL_Device_Timed convertFormatDiscoverV1(MELDAREL.Tools.MELDAREL_Discover.sMELDAREL_DEVICE devices)
+        private MELDAREL_Device_Timed convertFormatDiscoverV1(MELDAREL.Tools.MELDAREL_Discover.sMELDAREL_DEVICE device)
         {
             MELDAREL_Device_Timed newDevice = new MELDAREL_Device_Timed();
-            newDevice.ModelText = devices.model;
-            newDevice.SerialNumber = devices.serial;
-            newDevice.FirmwareVersion = devices.fwVer;
-            newDevice.MACAddress = devices.mac.Replace(":", "-");
-            newDevice.IPAddressEffective = IPAddress.Parse(devices.ip);
-            newDevice.IPAddressStatic = IPAddress.Parse(devices.ip);
+            newDevice.ModelText = device.model;
+            newDevice.SerialNumber = device.serial;
+            newDevice.FirmwareVersion = device.fwVer;
+            newDevice.MACAddress = device.mac.Replace(":", "-");
+            newDevice.IPAddressEffective = IPAddress.Parse(device.ip);
+            newDevice.IPAddressStatic = IPAddress.Parse(device.ip);
             newDevice.Location = "-";
             newDevice.lastSeen = DateTime.Now.ToString("HH:mm:ss");
             newDevice.lastSeenData = DateTime.Now;
@@ -455,13 +452,12 @@ namespace RalreNor
             dgv.Columns[7].FillWeight = 120F;
             dgv.Columns[8].FillWeight = 120F;
             dgv.Columns[9].FillWeight = 120F;
-            dgv.Columns[9].FillWeight = 120F;
             dgv.Columns[10].FillWeight = 120F;
 
             // Keeps Fill from shrinking any column below 60 px.
-            foreach (var col in dgv.Columns)
+            foreach (DataGridViewColumn col in dgv.Columns)
             {
-                ((DataGridViewColumn)col).MinimumWidth = 60;
+                col.MinimumWidth = 60;
             }
 
             dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
@@ -512,7 +508,7 @@ namespace RalreNor
             int index = -1;
             if (e.KeyData == Keys.Enter)
             {
-                if (rows.Count > 0 && rows.Count > 0)
+                if (rows.Count > 0)
                 {
                     item = (MELDAREL_Device_Timed)rows[0].DataBoundItem;
                     connectIP = item.IPAddressEffective.ToString();
@@ -711,8 +707,7 @@ namespace RalreNor
 
         private void TBUnicastRequest_TextChanged(object sender, EventArgs e)
         {
-            IPAddress destIP = new IPAddress(0);
-            if (IPAddress.TryParse(TBUnicastRequest.Text, out destIP))
+            if (IPAddress.TryParse(TBUnicastRequest.Text, out _))
             {
                 TBUnicastRequest.ForeColor = System.Drawing.SystemColors.WindowText;
             }
@@ -720,7 +715,6 @@ namespace RalreNor
             {
                 TBUnicastRequest.ForeColor = Color.Red;
             }
-            destIP = null;
         }
 
         private void rbUnicast_CheckedChanged(object sender, EventArgs e)
@@ -766,12 +760,10 @@ namespace RalreNor
         {
             if (rbUnicast.Checked)
             {
-                IPAddress destIP = new IPAddress(0);
-                if (IPAddress.TryParse(TBUnicastRequest.Text, out destIP))
+                if (IPAddress.TryParse(TBUnicastRequest.Text, out IPAddress destIP))
                 {
                     MeldarelDiscoverObj.SendRequest(destIP);
                 }
-                destIP = null;
             }
             else
             {
