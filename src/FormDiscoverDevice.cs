@@ -137,7 +137,6 @@ namespace RalreNor
             // whether broadcast was switched on for this dialog.
             if (logged_in)
             {
-                var form = (formDiscover)this.Owner;
                 Subscribe(false, discover);
                 discover.EndSession(broadcastReject);
             }
@@ -372,17 +371,16 @@ namespace RalreNor
         private bool ValidateInnerNetworkConfig()
         {
             bool rtn = true;
-            IPAddress iPAddress = new IPAddress(0);
 
             //see if TBIPAddress.Text is valid IP
-            if (IPAddress.TryParse(TBIPAddressStatic.Text, out iPAddress) == false)
+            if (IPAddress.TryParse(TBIPAddressStatic.Text, out _) == false)
                 rtn = false;
             //see if TBSubnetMask.Text is valid IP
 
-            else if (IPAddress.TryParse(TBSubnetMask.Text, out iPAddress) == false)
+            else if (IPAddress.TryParse(TBSubnetMask.Text, out _) == false)
                 rtn = false;
             //see if TBGateway.Text is valid IP
-            else if (IPAddress.TryParse(TBGateway.Text, out iPAddress) == false)
+            else if (IPAddress.TryParse(TBGateway.Text, out _) == false)
                 rtn = false;
 
             return rtn;
@@ -401,8 +399,7 @@ namespace RalreNor
                 else
                 {
                     // V1 identify addresses the device by its effective IP, not its static one.
-                    string ipAddresStr = device.IPAddressEffective.ToString();
-                    MeldarelDiscV1.Identify(ipAddresStr, false);
+                    MeldarelDiscV1.Identify(device.IPAddressEffective.ToString(), false);
                 }
             }
         }
@@ -452,15 +449,14 @@ namespace RalreNor
                             if (changesToSave)
                             {
                                 changesToSave = false;
-                                MELDAREL_Device_t deviceLocal = device;
-                                deviceLocal.IPAddressStatic = IPAddress.Parse(TBIPAddressStatic.Text);
-                                deviceLocal.SubnetMask = IPAddress.Parse(TBSubnetMask.Text);
-                                deviceLocal.Gateway = IPAddress.Parse(TBGateway.Text);
+                                device.IPAddressStatic = IPAddress.Parse(TBIPAddressStatic.Text);
+                                device.SubnetMask = IPAddress.Parse(TBSubnetMask.Text);
+                                device.Gateway = IPAddress.Parse(TBGateway.Text);
                                 if (CBDhcp.Checked == true)
-                                    deviceLocal.NetworkFlags |= 0x01;
+                                    device.NetworkFlags |= 0x01;
                                 else
-                                    deviceLocal.NetworkFlags &= ~(uint)0x01;
-                                discover.SendConfig(deviceLocal);
+                                    device.NetworkFlags &= ~(uint)0x01;
+                                discover.SendConfig(device);
                             }
                             EnableEditMode(false);
                         }
